@@ -1,5 +1,5 @@
 using System;
-using QuaraNo.Cms.Messaging.Common.Entities;
+using QuaraNo.Cms.Messaging.Entities;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Messaging.Common {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using QuaraNo.Cms.Messaging.Common;
+using QuaraNo.Cms.Messaging;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Extensions

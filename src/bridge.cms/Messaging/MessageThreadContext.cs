@@ -405,7 +405,7 @@ namespace QuaraNo.Cms.Messaging
             switch (subscribe.State ?? MsgThreadEntityState.New)
             {
                 case MsgThreadEntityState.New:
-                case MsgThreadEntityState.Undelete:
+                case MsgThreadEntityState.Update:
                     var modified = new MsgThreadSubscriptionEntity
                     {
                         ModifiedOn = threadEvent.CreatedOn,
@@ -462,7 +462,7 @@ namespace QuaraNo.Cms.Messaging
 
         public virtual Dictionary<MsgThreadEventEntity, List<iEntity>> GetEvents()
         {
-            return GetEvents(null, null);
+            return GetEvents(null, (MsgThreadEventEntity)null);
         }
 
         public virtual Dictionary<MsgThreadEventEntity, List<iEntity>> GetEvents(MsgThreadEventEntity optionalEventEntity)

@@ -179,15 +179,6 @@ public enum MsgThreadNotifyAccountFieldIndex
 }
 
 
-[EnumEntityFieldReference(typeof(MsgThreadNotifyMessageFields))]
-public enum MsgThreadNotifyMessageFieldIndex
-{
-	Id = 1,
-	FkThreadEvent = 2,
-	Message = 3,
-	OriginUrl = 4,
-	Hash = 5
-}
 
 
 public interface ThreadEventEntity : iEntity
@@ -202,26 +193,6 @@ public interface ThreadEventEntity : iEntity
 
 
 
-[EnumEntityFieldReference(typeof(MsgThreadOriginFields))]
-public enum MsgThreadOriginFieldIndex
-{
-	Id = 1,
-	Description,
-	OriginTable,
-	OriginField,
-	CreatedOn,
-	ModifiedOn
-}
-[EnumEntityFieldReference(typeof(MsgThreadReminderFields))]
-public enum MsgThreadReminderFieldIndex
-{
-	Id = 1,
-	FkAccount,
-	FkEvent,
-	ReminderOn,
-	LastState,
-	ModifiedOn
-}
 public enum MsgThreadReminderState
 {
 	[EnumDefaultValue]
@@ -229,33 +200,7 @@ public enum MsgThreadReminderState
 	Send,
 	Failed
 }
-[EnumEntityFieldReference(typeof(MsgThreadSubjectFields))]
-public enum MsgThreadSubjectFieldIndex
-{
-	Id = 1,
-	FkThreadEvent = 2,
-	Subject = 3
-}
 
-[EnumEntityFieldReference(typeof(MsgThreadSubscribeFields))]
-public enum MsgThreadSubscribeFieldIndex
-{
-	Id = 1,
-	FkThreadEvent,
-	FkAccount,
-	State
-}
-[EnumEntityFieldReference(typeof(MsgThreadSubscriptionFields))]
-public enum MsgThreadSubscriptionFieldIndex
-{
-	Id = 0,
-	FkThread,
-	FkAccount,
-	Notifications,
-	CreatedOn,
-	EndedOn,
-	ModifiedOn
-}
 [EnumEntityFieldReference(typeof(MsgThreadTagFields))]
 public enum MsgThreadTagFieldIndex
 {
