@@ -79,6 +79,7 @@ namespace QuaraNo.Cms.Messaging.Tests
 			EntityProjectorMapping<MessageThreadInfoModel> projector = new EntityProjectorMapping<MessageThreadInfoModel>()
 				.Add(m => m.FkThread, MsgThreadFields.Id).Add(m => m.Origin, MsgThreadOriginFields.Description);
 			Assert.Equal("Tags", ThreadFactory.GetAccountSubscriptions(projector, Bob, null, new List<uint>(), true).Single().Origin);
+			Assert.Empty(ThreadFactory.GetAccountSubscriptions(projector, Bob, null, new List<uint>() { 99 }, false));
 
 			Post(factory, Bob, 5, Subscribe(Bob, MsgThreadEntityState.Delete));
 			Assert.True(ThreadFactory.Unsubscribe(Alice, posted.FkThread!.Value));

@@ -92,8 +92,8 @@ namespace QuaraNo.Cms.Messaging.Tests
 				context.Commit();
 
 				Assert.False(context.LockSet);
-				Assert.True(factory.SetLock(9, context));
-				factory.ReleaseLock(9);
+				context.SetLocked();
+				Assert.True(context.LockSet);
 			}
 		}
 
