@@ -172,7 +172,7 @@ namespace QuaraNo.Cms.Messaging.Tests
 		{
 			ThreadFactory factory = new ThreadFactory();
 			MsgThreadEventEntity first = Post(factory, Alice, 5, new MsgThreadSubjectEntity() { Subject = "Hello" }, Message("Hi"), Subscribe(Alice));
-			MsgThreadEventEntity second = Post(factory, Bob, 5, Message("Hi Alice"));
+			MsgThreadEventEntity second = Post(factory, Bob, 5, Message("Hi Alice"), Subscribe(Bob));
 
 			using (MessageThreadContext context = factory.Open(Alice, 5))
 			{
@@ -187,6 +187,10 @@ namespace QuaraNo.Cms.Messaging.Tests
 				Assert.Equal(new[] { second.Id }, context.GetEvents(second).Keys.Select(e => e.Id));
 				Assert.Equal(new[] { second.Id }, context.GetEvents(second.Id, (query, types) => Assert.Equal(3, types.Count)).Keys.Select(e => e.Id));
 			}
+
+			Post(factory, Account("Dave", Cms.Entities.eAccountOrigin.User), 5, Message("Hi both"));
+			using (MessageThreadContext context = factory.Open(Alice, 5))
+			{ Assert.Equal(new uint?[] { Alice.Id, Bob.Id }, context.GetEvents().Values.Last().OfType<MsgThreadNotificationEntity>().Select(n => n.FkAccount).Order()); }
 		}
 
 		[Fact]

@@ -691,13 +691,13 @@ namespace QuaraNo.Cms.Messaging.Common
 						{
 							eventItems.Add(account);
 						}
+					}
 
-						notification = new MsgThreadNotificationEntity();
-						notification.SetValues(values);
-						if (notification.Exists() && notification.Id != 0)
-						{
-							eventItems.Add(notification);
-						}
+					notification = new MsgThreadNotificationEntity();
+					notification.SetValues(values);
+					if (notification.Exists() && notification.Id != 0 && !eventItems.OfType<MsgThreadNotificationEntity>().Any(n => n.Id == notification.Id))
+					{
+						eventItems.Add(notification);
 					}
 
 					foreach (Type entityType in registeredEntityTypes)

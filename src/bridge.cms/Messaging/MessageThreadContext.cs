@@ -643,13 +643,13 @@ namespace QuaraNo.Cms.Messaging
                     {
                         eventItems.Add(account);
                     }
+                }
 
-                    notification = new MsgThreadNotificationEntity();
-                    notification.SetValues(values);
-                    if (notification.Exists() && notification.Id != 0)
-                    {
-                        eventItems.Add(notification);
-                    }
+                notification = new MsgThreadNotificationEntity();
+                notification.SetValues(values);
+                if (notification.Exists() && notification.Id != 0 && !eventItems.OfType<MsgThreadNotificationEntity>().Any(n => n.Id == notification.Id))
+                {
+                    eventItems.Add(notification);
                 }
 
                 foreach (var entityType in registeredEntityTypes)
