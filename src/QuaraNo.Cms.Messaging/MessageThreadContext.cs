@@ -104,7 +104,7 @@ namespace QuaraNo.Cms.Messaging
 
         public virtual void SetLocked()
         {
-            if ((msgThread.FkOriginId != null))
+            if (msgThread.FkOriginId != null)
             {
                 SetLocked(msgThread.FkOriginId.Value);
             }
@@ -342,11 +342,11 @@ namespace QuaraNo.Cms.Messaging
                 subscribers.AddCondition(MsgThreadSubscriptionFields.FkAccount != Account.Id);
             }
 
-            var notifications = entityHelper.FetchListSingleField<uint>(MsgThreadSubscriptionFields.FkAccount, subscribers);
+            var fkAccounts = entityHelper.FetchListSingleField<uint>(MsgThreadSubscriptionFields.FkAccount, subscribers);
 
-            foreach (var fkAcount in notifications)
+            foreach (var fkAccount in fkAccounts)
             {
-                SetNotification(threadEvent, fkAcount);
+                SetNotification(threadEvent, fkAccount);
                 Changes++;
             }
         }
@@ -550,11 +550,9 @@ namespace QuaraNo.Cms.Messaging
 
             var result = QueryEvents(query, customEvents);
 
-            result = result
+            return result
                 .OrderBy(d => orderedEventList.IndexOf(d.Key.Id))
                 .ToDictionary(k => k.Key, v => v.Value);
-            
-            return result;
         }
 
         public virtual Dictionary<MsgThreadEventEntity, List<iEntity>> GetEvents(uint? fromEvent, Action<Query, List<Type>> registerMoreTypes)
@@ -613,9 +611,7 @@ namespace QuaraNo.Cms.Messaging
 
         protected virtual List<Type> AddRegisteredEventsToQuery(Query query)
         {
-            var result = Factory.AddRegisteredEventsToQuery(query);
-
-            return result;
+            return Factory.AddRegisteredEventsToQuery(query);
         }
 
         protected virtual Dictionary<MsgThreadEventEntity, List<iEntity>> QueryEvents(Query query, List<Type> registeredEntityTypes)
@@ -754,9 +750,9 @@ namespace QuaraNo.Cms.Messaging
         }
         public virtual List<SubscriptionAccountModel> CurrentSubscribers()
         {
-            var tuples = EntityProjector<SubscriptionAccountModel>.CreateFromModel();
+            var projector = EntityProjector<SubscriptionAccountModel>.CreateFromModel();
 
-            var qNotifications = new Query()
+            var subscribers = new Query()
                 .SetTable(AccountFields.Table)
                 .AddJoin(new Join(JoinType.Inner, MsgThreadSubscriptionFields.FkAccount, AccountFields.Id))
                 .AddJoin(new Join(JoinType.Inner, MsgThreadFields.Id, MsgThreadSubscriptionFields.FkThread))
@@ -764,9 +760,9 @@ namespace QuaraNo.Cms.Messaging
                     MsgThreadFields.Id == msgThread.Id &
                     MsgThreadSubscriptionFields.EndedOn == null &
                      AccountFields.Origin != eAccountOrigin.System)
-                .AddGroupingAndFields(tuples);
+                .AddGroupingAndFields(projector);
 
-            return tuples.Merge(entityHelper, qNotifications);
+            return projector.Merge(entityHelper, subscribers);
         }
     }
 }

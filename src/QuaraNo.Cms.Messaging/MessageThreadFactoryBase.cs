@@ -87,18 +87,18 @@ namespace QuaraNo.Cms.Messaging
 		protected virtual MessageThreadEntityRegistration Register<E>(iEntityField field) where E : ThreadEventEntity
 		{ return Register<E>(new MessageThreadEntityRegistration(field)); }
 		
-		protected virtual MessageThreadEntityRegistration Register<E>(iEntityField field, bool SendNotifications) where E : ThreadEventEntity
-		{ return Register<E>(new MessageThreadEntityRegistration(field, SendNotifications)); }
+		protected virtual MessageThreadEntityRegistration Register<E>(iEntityField field, bool sendNotifications) where E : ThreadEventEntity
+		{ return Register<E>(new MessageThreadEntityRegistration(field, sendNotifications)); }
 
-		protected virtual MessageThreadEntityRegistration Register<E>(MessageThreadEntityRegistration field) where E : ThreadEventEntity
+		protected virtual MessageThreadEntityRegistration Register<E>(MessageThreadEntityRegistration registration) where E : ThreadEventEntity
 		{
 			if (RegisteredEvents.ContainsKey(typeof(E)))
 			{ throw new EntityAlreadyRegisteredException(); }
 			else
 			{
-				RegisteredEvents.Add(typeof(E), field);
+				RegisteredEvents.Add(typeof(E), registration);
 
-				return field;
+				return registration;
 			}
 		}
 
@@ -106,15 +106,15 @@ namespace QuaraNo.Cms.Messaging
 		{
 			List<Type> registeredTypes = new List<Type>();
 
-			foreach (KeyValuePair<Type, MessageThreadEntityRegistration> line in RegisteredEvents)
+			foreach (KeyValuePair<Type, MessageThreadEntityRegistration> registeredEvent in RegisteredEvents)
 			{
-				registeredTypes.Add(line.Key);
+				registeredTypes.Add(registeredEvent.Key);
 
-				MessageThreadEntityRegistration model = line.Value;
+				MessageThreadEntityRegistration registration = registeredEvent.Value;
 
-				query.AddJoin(new Join(JoinType.Left, model.EntityField.Field, MsgThreadEventFields.Id.Field));
+				query.AddJoin(new Join(JoinType.Left, registration.EntityField.Field, MsgThreadEventFields.Id.Field));
 
-				query.Fields.Add(model.EntityField.Field.Parent);
+				query.Fields.Add(registration.EntityField.Field.Parent);
 			}
 
 			return registeredTypes;
@@ -127,11 +127,11 @@ namespace QuaraNo.Cms.Messaging
 				if (eventRelation.Relations == null)
 				{ eventRelation.Relations = new List<IEntityRelationalModelNode>(); }
 
-				foreach (var line in RegisteredEvents)
+				foreach (var registeredEvent in RegisteredEvents)
 				{
-					IEntityRelationalModelNode relational = Activator.CreateInstance(typeof(EntityModelNodeRelationship<>).MakeGenericType(line.Key)) as IEntityRelationalModelNode ?? throw new NullReferenceException();
+					IEntityRelationalModelNode relational = Activator.CreateInstance(typeof(EntityModelNodeRelationship<>).MakeGenericType(registeredEvent.Key)) as IEntityRelationalModelNode ?? throw new NullReferenceException();
 					relational.Source = MsgThreadEventFields.Id;
-					relational.Destination = line.Value.EntityField;
+					relational.Destination = registeredEvent.Value.EntityField;
 					eventRelation.Relations.Add(relational);
 				}
 			}
@@ -327,7 +327,7 @@ namespace QuaraNo.Cms.Messaging
 		}
 
 		public static List<M> GetAccountSubscriptions<M>(EntityProjectorMapping<M> projector,
-			iAccountModel account, iPagerModel pager, List<uint> Origins, bool orderMostRelevant) where M : new()
+			iAccountModel account, iPagerModel pager, List<uint> origins, bool orderMostRelevant) where M : new()
 		{
 			using (EntityHelper entityHelper = EntityHelper.Create())
 			{
@@ -344,8 +344,8 @@ namespace QuaraNo.Cms.Messaging
 				.AddGroup(MsgThreadFields.FkOriginId)
 				.AddField(projector.Fields());
 
-				if (!Origins.IsEmpty())
-				{ query.AddCondition(MsgThreadFields.FkOrigin == Origins); }
+				if (!origins.IsEmpty())
+				{ query.AddCondition(MsgThreadFields.FkOrigin == origins); }
 
 				return entityHelper.FetchProjection<M>(projector, query, pager);
 			}

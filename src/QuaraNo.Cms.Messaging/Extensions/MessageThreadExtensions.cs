@@ -31,7 +31,7 @@ namespace QuaraNo.Cms.Extensions
         /// <returns></returns>
         public static bool Delete(this EntityBase entity, MessageThreadContext context)
         {
-            return context.entityHelper.Delete((iEntity)entity);
+            return context.entityHelper.Delete(entity);
         }
 
         /// <summary>
@@ -73,8 +73,7 @@ namespace QuaraNo.Cms.Extensions
             foreach (var entity in entities)
             {
                 var e = (TE)entity;
-                var result = Delete((iEntity)e, context);
-                if (result)
+                if (Delete(e, context))
                 {
                     if (onDelete != null)
                         onDelete(e);
