@@ -6,7 +6,7 @@ using QuaraNo.Cms.Entities;
 namespace QuaraNo.Cms.Messaging.Entities;
 
 /// <summary>
-/// ValgfriA¿ beskrivelse: Denne enhedsklasse representerer rAÂkker i databasen, "msg_thread_tag" tabellen.
+/// Valgfri beskrivelse: Denne enhedsklasse representerer rækker i databasen, "msg_thread_tag" tabellen.
 /// </summary>
 public class MsgThreadTagEntity : EntityBase
 {
@@ -18,35 +18,35 @@ public class MsgThreadTagEntity : EntityBase
 	#endregion
 	#region Class Properties
 
-	/// <summary>Representerer vA¦rdien for propertien Id i tabellen msg_thread_tag</summary>
+	/// <summary>Representerer værdien for propertien Id i tabellen msg_thread_tag</summary>
 	public uint Id
 	{
 		get { return GetValue<uint>(MsgThreadTagFields.Id.Field); }
 		set { this[MsgThreadTagFields.Id.Field] = value; }
 	}
 
-	/// <summary>Representerer vA¦rdien for propertien FkThread i tabellen msg_thread_tag</summary>
+	/// <summary>Representerer værdien for propertien FkThread i tabellen msg_thread_tag</summary>
 	public uint? FkThread
 	{
 		get { return GetValue<uint?>(MsgThreadTagFields.FkThread.Field); }
 		set { this[MsgThreadTagFields.FkThread.Field] = value; }
 	}
 
-	/// <summary>Representerer vA¦rdien for propertien FkTag i tabellen msg_thread_tag</summary>
+	/// <summary>Representerer værdien for propertien FkTag i tabellen msg_thread_tag</summary>
 	public uint? FkTag
 	{
 		get { return GetValue<uint?>(MsgThreadTagFields.FkTag.Field); }
 		set { this[MsgThreadTagFields.FkTag.Field] = value; }
 	}
 
-	/// <summary>Representerer vA¦rdien for propertien DateStart i tabellen msg_thread_tag</summary>
+	/// <summary>Representerer værdien for propertien DateStart i tabellen msg_thread_tag</summary>
 	public DateTime? DateStart
 	{
 		get { return GetValue<DateTime?>(MsgThreadTagFields.DateStart.Field); }
 		set { this[MsgThreadTagFields.DateStart.Field] = value; }
 	}
 
-	/// <summary>Representerer vA¦rdien for propertien DateEnd i tabellen msg_thread_tag</summary>
+	/// <summary>Representerer værdien for propertien DateEnd i tabellen msg_thread_tag</summary>
 	public DateTime? DateEnd
 	{
 		get { return GetValue<DateTime?>(MsgThreadTagFields.DateEnd.Field); }

@@ -46,7 +46,7 @@ public class MsgThreadTagFields : EntityFieldsBase<MsgThreadTagFields>
 		#region Tags
 		/// <summary>
 		/// <P>Foreign key relation to table::Tags</P>
-		/// <P|Ytes>msg_thread_tag</P>
+		/// <P>msg_thread_tag</P>
 		/// </summary>
 		public static EntityRelation Tags = new ForeignKeyRelation(FkTag, TagFields.Id);
 
