@@ -52,7 +52,7 @@ namespace QuaraNo.Cms.Messaging.Entities
 		/// <summary>
 		/// Defines the field 'comment' in the 'msg_thread_contact' table
 		/// </summary>
-		[EntityFieldDescription(Name = "comment", FieldType = typeof(string), Length = 65535)]
+		[EntityFieldDescription(Name = "comment", FieldType = typeof(string), Length = Maxlength.Comment)]
 		public static EntityField Comment { get; private set; }
 		
 		/// <summary>

@@ -32,7 +32,7 @@ namespace QuaraNo.Cms.Messaging.Entities
 		/// <summary>
 		/// Defines the field 'description' in the 'msg_thread' table
 		/// </summary>
-		[EntityFieldDescription(Name = "description", FieldType = typeof(string), Length = 150)]
+		[EntityFieldDescription(Name = "description", FieldType = typeof(string), Length = Maxlength.Description)]
 		public static EntityField Description { get; private set; }
 		
 		/// <summary>

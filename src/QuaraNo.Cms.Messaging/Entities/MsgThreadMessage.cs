@@ -75,7 +75,7 @@ public class MsgThreadMessageFields : EntityFieldsBase<MsgThreadMessageFields>
   [EntityFieldDescription(Name = "fk_thread_event", FieldType = typeof(uint?))]
   public static EntityField FkThreadEvent { get;private set; }
 
-  [EntityFieldDescription(Name = "msg", FieldType = typeof(string), Length = 65535)]
+  [EntityFieldDescription(Name = "msg", FieldType = typeof(string), Length = Maxlength.Msg)]
   public static EntityField Msg { get; private set; }
 
   [EntityFieldDescription(Name = "msg_format", FieldType = typeof(MsgThreadMessageFormat?))]

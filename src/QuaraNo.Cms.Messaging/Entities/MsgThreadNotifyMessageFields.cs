@@ -35,21 +35,21 @@ namespace QuaraNo.Cms.Messaging.Entities {
         /// <summary>
         /// Field Message
         /// </summary>
-        [EntityFieldDescription(Name = "message", FieldType = typeof(string), Length = 150UL)]
+        [EntityFieldDescription(Name = "message", FieldType = typeof(string), Length = Maxlength.Message)]
         public static EntityField Message { get; private set; }
 
         /// <summary>
         /// Field OriginUrl
         /// </summary>
         [EntityFieldIndex("ix_origin_url")]
-        [EntityFieldDescription(Name = "origin_url", FieldType = typeof(string), Length = 250UL)]
+        [EntityFieldDescription(Name = "origin_url", FieldType = typeof(string), Length = Maxlength.OriginUrl)]
         public static EntityField OriginUrl { get; private set; }
 
         /// <summary>
         /// Field Hash
         /// </summary>
         [EntityFieldIndex("ix_hash")]
-        [EntityFieldDescription(Name = "hash", FieldType = typeof(string), Length = 64UL)]
+        [EntityFieldDescription(Name = "hash", FieldType = typeof(string), Length = Maxlength.Hash)]
         public static EntityField Hash { get; private set; }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace QuaraNo.Cms.Messaging.Entities {
         /// <summary>
         /// Field Subject
         /// </summary>
-        [EntityFieldDescription(Name = "subject", FieldType = typeof(string), Length = 150UL)]
+        [EntityFieldDescription(Name = "subject", FieldType = typeof(string), Length = Maxlength.Subject)]
         public static EntityField Subject { get; private set; }
 
         /// <summary>
