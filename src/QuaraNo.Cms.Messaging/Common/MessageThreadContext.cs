@@ -240,8 +240,8 @@ namespace QuaraNo.Cms.Messaging.Common
 
 			this.SaveOrException(this.msgThread);
 
-			MsgThreadEventEntity me = this.GetNewEvent();
-			this.SaveOrException(me);
+			MsgThreadEventEntity currentEvent = this.GetNewEvent();
+			this.SaveOrException(currentEvent);
 
 			bool sendNotification = false;
 			foreach (ThreadEventEntity entity in entities)
@@ -249,7 +249,7 @@ namespace QuaraNo.Cms.Messaging.Common
 				MessageThreadEntityRegistration reg = this.Factory.GetRegistratedEvent(entity.GetType());
 				if (reg != null)
 				{
-					entity.FkThreadEvent = me.Id;
+					entity.FkThreadEvent = currentEvent.Id;
 
 					this.SaveOrException(entity);
 
@@ -260,20 +260,20 @@ namespace QuaraNo.Cms.Messaging.Common
 						sendNotification = true;
 					}
 
-					reg.OnAddEvent?.Invoke(this, me, entity);
+					reg.OnAddEvent?.Invoke(this, currentEvent, entity);
 				}
 			}
 
 			if (sendNotification)
 			{
-				this.AddNewNotification(me);
+				this.AddNewNotification(currentEvent);
 				if (!this.Factory.SendNotificationForEventOwner)
 				{
-					this.UpdatePreviousNotificationsToReadCurrentAccount(me, now);
+					this.UpdatePreviousNotificationsToReadCurrentAccount(currentEvent, now);
 				}
 			}
 
-			return me;
+			return currentEvent;
 		}
 
 		public virtual void AddOrUpdateReadNotificationEventCurrentAccount()
@@ -290,20 +290,20 @@ namespace QuaraNo.Cms.Messaging.Common
 
 			this.SetTransaction();
 
-			MsgThreadEventEntity me = this.GetNewEvent();
-			this.SaveOrException(me);
+			MsgThreadEventEntity currentEvent = this.GetNewEvent();
+			this.SaveOrException(currentEvent);
 
-			if (!this.UpdatePreviousNotificationsToReadCurrentAccount(me, me.CreatedOn.Value))
+			if (!this.UpdatePreviousNotificationsToReadCurrentAccount(currentEvent, currentEvent.CreatedOn.Value))
 			{
-				MsgThreadNotificationEntity iron = new MsgThreadNotificationEntity
+				MsgThreadNotificationEntity notification = new MsgThreadNotificationEntity
 				{
 					FkThread = this.msgThread.Id,
-					FkThreadEvent = me.Id,
+					FkThreadEvent = currentEvent.Id,
 					FkAccount = this.Account.Id,
-					ReadOn = me.CreatedOn
+					ReadOn = currentEvent.CreatedOn
 				};
 
-				this.SaveOrException(iron);
+				this.SaveOrException(notification);
 			}
 		}
 
