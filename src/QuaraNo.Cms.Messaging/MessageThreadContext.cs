@@ -46,7 +46,15 @@ namespace QuaraNo.Cms.Messaging
             me.entityHelper = existingEntityHelper ?? EntityHelper.Create();
             me.OwnerOfEntityHelper = existingEntityHelper == null;
 
-            return SetupInstance(me, factory, origin, fkOriginId, account);
+            try
+            {
+                return SetupInstance(me, factory, origin, fkOriginId, account);
+            }
+            catch
+            {
+                me.Dispose();
+                throw;
+            }
         }
 
         protected static T SetupInstance<T>(T me, IMessageThreadFactory factory, MsgThreadOriginEntity origin, uint? fkOriginId, iAccountModel account) where T : MessageThreadContext, new()
@@ -160,7 +168,7 @@ namespace QuaraNo.Cms.Messaging
             }
             else
             {
-                if (Factory.PrivilegedAccount != null && Factory.PrivilegedAccount.Id == Account.Id)
+                if (Factory.PrivilegedAccount != null && Factory.PrivilegedAccount.Id == Account?.Id)
                 {
                     allowed = true;
                 }
@@ -170,7 +178,7 @@ namespace QuaraNo.Cms.Messaging
                     switch (msgThread.Access ?? MsgThreadAccess.Public)
                     {
                         case MsgThreadAccess.Subscribed:
-                            allowed = HasSubscription();
+                            allowed = Account != null && HasSubscription();
                             break;
                         default:
                             allowed = true;
@@ -347,7 +355,6 @@ namespace QuaraNo.Cms.Messaging
             foreach (var fkAccount in fkAccounts)
             {
                 SetNotification(threadEvent, fkAccount);
-                Changes++;
             }
         }
 

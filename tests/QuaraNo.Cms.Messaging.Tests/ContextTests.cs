@@ -60,6 +60,9 @@ namespace QuaraNo.Cms.Messaging.Tests
 
 			using (MessageThreadContext context = factory.Open(Carol, 5))
 			{ Assert.True(context.ValidateThreadAccess()); }
+
+			using (MessageThreadContext context = factory.Open(null, 5))
+			{ Assert.False(context.ValidateThreadAccess()); }
 		}
 
 		[Fact]
@@ -100,6 +103,13 @@ namespace QuaraNo.Cms.Messaging.Tests
 			MsgThreadEventEntity posted = Post(factory, Bob, 5, Message("Hi"), Subscribe(Bob));
 
 			Assert.Equal((1, 0), (ThreadFactory.GetNotificationCount(Alice), ThreadFactory.GetNotificationCount(Bob)));
+
+			using (MessageThreadContext context = factory.Open(Carol, 5))
+			{
+				context.AddEvent(new List<ThreadEventEntity>() { Message("Hi all") });
+				Assert.Equal(3, context.Changes);
+			}
+
 			MessageThreadInfoModel info = ThreadFactory.GetAccountThreadNotification(Alice).Single();
 			Assert.Equal((posted.FkThread, posted.Id, "Tags", true), (info.FkThread, info.FkEvent, info.Origin, info.Unread));
 			Assert.Equal(posted.Id, ThreadFactory.GetAllAccountThreadNotification(Alice, 10).Single().FkEvent);

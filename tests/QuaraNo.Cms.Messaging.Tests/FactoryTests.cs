@@ -87,6 +87,8 @@ namespace QuaraNo.Cms.Messaging.Tests
 			{
 				Assert.True(context.LockSet);
 				Assert.Throws<LockFailedException>(() => factory.Open(Bob, 9));
+				Assert.Throws<LockFailedException>(() => MessageThreadContext.CreateInstance<TrackedContext>(factory, Bob, context.msgOrigin, 9));
+				Assert.Null(TrackedContext.Last!.entityHelper);
 
 				context.AddEvent(new List<ThreadEventEntity>() { Message("locked") });
 				context.Commit();
@@ -108,6 +110,12 @@ namespace QuaraNo.Cms.Messaging.Tests
 			{ Assert.True(context.LockSet); }
 
 			await release;
+		}
+
+		private class TrackedContext : MessageThreadContext
+		{
+			public static TrackedContext? Last;
+			public TrackedContext() { Last = this; }
 		}
 	}
 }

@@ -82,7 +82,15 @@ namespace QuaraNo.Cms.Messaging.Common
 			me.entityHelper = existingEntityHelper ?? EntityHelper.Create();
 			me.OwnerOfEntityHelper = existingEntityHelper == null;
 
-			return MessageThreadContext.SetupInstance(me, factory, origin, fkOriginId, account);
+			try
+			{
+				return MessageThreadContext.SetupInstance(me, factory, origin, fkOriginId, account);
+			}
+			catch
+			{
+				me.Dispose();
+				throw;
+			}
 		}
 
 		protected static T SetupInstance<T>(T me, IMessageThreadFactory factory, MsgThreadOriginEntity origin,
@@ -191,7 +199,7 @@ namespace QuaraNo.Cms.Messaging.Common
 			{
 				ok = true;
 			}
-			else if (this.Factory.PrivilegedAccount != null && this.Factory.PrivilegedAccount.Id == this.Account.Id)
+			else if (this.Factory.PrivilegedAccount != null && this.Factory.PrivilegedAccount.Id == this.Account?.Id)
 			{
 				ok = true;
 			}
@@ -206,7 +214,7 @@ namespace QuaraNo.Cms.Messaging.Common
 						}
 					case MsgThreadAccess.Subscribed:
 						{
-							ok = this.HasSubscription();
+							ok = this.Account != null && this.HasSubscription();
 							break;
 						}
 					default:
@@ -389,8 +397,6 @@ namespace QuaraNo.Cms.Messaging.Common
 				.FetchListSingleField<uint>(MsgThreadSubscriptionFields.FkAccount, query))
 			{
 				this.SetNotification(threadEvent, id);
-
-				this.Changes++;
 			}
 		}
 
